@@ -70,6 +70,7 @@ public class FacebookController : MonoBehaviour
             FB.ActivateApp();
             // AUTOMATIC lets the SDK choose which share dialog to show.
             FB.Mobile.ShareDialogMode = ShareDialogMode.AUTOMATIC;
+            OnInitComplete();
         }
         else
         {

@@ -253,6 +253,7 @@ public class GUILetter : GUIButton {
             // Arrows are parked far off-screen and are not destroyed.
             arrow.positionInMeters = new Vector2(1000f, 1000f);
         }
+        coolArrows.Clear();
 
         type = originalType;
         // gameObject is null for a tile built with make set to false, so SetTexture is skipped
