@@ -45,6 +45,7 @@ static class Scene
         scene.AddComponent<FacebookController>();
         scene.AddComponent<AdsControllerNew>().adConfigURL = new Uri(config).AbsoluteUri;
         PlayerLoop.Start();
+        File.Delete(config);
         Wait(0.1f);
         Events.Clear();
     }
