@@ -60,8 +60,10 @@ static class Scene
     public static void Tap(float x, float y, float releaseX = float.NaN, float releaseY = float.NaN)
     {
         Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
-        PlayerLoop.Press(new Vector2(x, y) * GUIObject.pixelsPerMeter + centre);
-        PlayerLoop.Release(float.IsNaN(releaseX) ? new Vector2(x, y) * GUIObject.pixelsPerMeter + centre : new Vector2(releaseX, releaseY) * GUIObject.pixelsPerMeter + centre);
+        Vector2 press = new Vector2(x, y);
+        Vector2 release = float.IsNaN(releaseX) ? press : new Vector2(releaseX, releaseY);
+        PlayerLoop.Press(press * GUIObject.pixelsPerMeter + centre);
+        PlayerLoop.Release(release * GUIObject.pixelsPerMeter + centre);
         Wait(0.04f);
     }
 
