@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // An object of the game's GUI layer, a flat piece seen from the camera above: x is world x, y is world z,
-// and the world height is GUIController.layer + layer, so a higher layer lies on top.
+// and the world height is GUIController.layer + layer, so a higher layer lies on top. Setting the layer sets the
+// height; moving the object keeps it, so an object lifted above its layer stays lifted.
 public class GUIObject {
 
 	public const float pixelsPerMeter = 60f;
@@ -42,7 +43,7 @@ public class GUIObject {
 			Vector3 pos = gameObject.transform.position;
 			return new Vector2(pos.x, pos.z);
 		}
-		set { gameObject.transform.position = new Vector3(value.x, GUIController.layer + layer, value.y); }
+		set { gameObject.transform.position = new Vector3(value.x, gameObject.transform.position.y, value.y); }
 	}
 
 	public Vector2 sizeInMeters {

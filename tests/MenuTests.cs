@@ -207,9 +207,13 @@ public class MenuTests
         Assert.Equal(new[] { "end", "end2" }, calls);
         Assert.DoesNotContain("Now tap it", Scene.Texts());
 
-        new TutorialMenu("second", new GUIObject[0], "Tap anywhere", () => calls.Add("tap"), 0, 12, true);
+        GUIButton button = new GUIButton("Textures/Interface/Achievments/Coin", 0, new Vector2(3, -3), new Vector2(2, 2));
+        button.OnClick = () => calls.Add("click");
+        new TutorialMenu("second", new GUIObject[] { button }, "Tap the coin", () => calls.Add("tap"), 0, 12, true, () => calls.Add("tap2"));
         Scene.Wait(0.6f);
         Scene.Tap(3, -3);
         Assert.Equal("tap", calls.Last());
+        Scene.Wait(0.5f);
+        Assert.Equal(new[] { "tap", "tap2" }, calls.Skip(2));
     }
 }
