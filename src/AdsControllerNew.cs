@@ -360,7 +360,7 @@ public class AdsControllerNew : MonoBehaviour {
 	#region AdMob
 	
 	/// <summary>
-	/// The interstitial is loaded once here. The load handlers then settle any pending AdMob show.
+	/// The first interstitial is loaded here, and the next after each show. The load handlers then settle any pending AdMob show.
 	/// </summary>
 	private void AdMobSetup () {
 		string adUnitId2 = "ADMOB_INTERSTITIAL_AD_UNIT_ID";
@@ -471,6 +471,7 @@ public class AdsControllerNew : MonoBehaviour {
 		if (adMobInterstitial.IsLoaded ()) {
 			adMobInterstitialOnEnd = onEnd;
 			adMobInterstitial.Show();
+			adMobInterstitial.LoadAd (new AdRequest.Builder ().Build());
 		} else {
 			if(onEnd != null) {
 				onEnd(0);

@@ -16,10 +16,13 @@ public class AdsTests
         Scene.Build();
         List<int> paid = new List<int>();
         for (int i = 0; i < 4; i++)
+        {
             AdsControllerNew.instance.ShowInterstitial(paid.Add);
-        // The second goes to AdMob, which uses up its one loaded ad; the fourth falls back.
-        Assert.Equal(new[] { 1, 1, 1 }, paid);
-        Assert.Equal(new[] { "chartboost", "chartboost", "chartboost" }, Providers("adInterstitial"));
+            Scene.Wait(0.1f);
+        }
+        // Each AdMob show loads the next ad, whose load a frame later pays for the show.
+        Assert.Equal(new[] { 1, 1, 1, 1 }, paid);
+        Assert.Equal(new[] { "chartboost", "admob", "chartboost", "admob" }, Providers("adInterstitial"));
     }
 
     [Fact]
