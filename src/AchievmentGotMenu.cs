@@ -98,7 +98,7 @@ public class AchievmentGotMenu {
 
 		AudioController.instance.CreateAudio("sfx/Achievement", false, false);
 
-		// Start collapsed to a point at the origin so the window grows outward from the center.
+		// Start collapsed to a point at the camera position so the window grows outward from the center.
 		Scale (0);
 
 		UpdateController.AddFixedUpdatable("AchievemntGotMenu", delegate(float f) {
@@ -126,7 +126,7 @@ public class AchievmentGotMenu {
 	void Scale(float allSizes) {
 		for(int i = 0; i < objects.Count; i++) {
 			objects[i].sizeInMeters = sizes[i] * allSizes;
-			objects[i].positionInMeters = positions[i] * allSizes;
+			objects[i].positionInMeters = positions[i] * allSizes + CameraController.cameraPosition;
 		}
 	}
 
@@ -137,6 +137,11 @@ public class AchievmentGotMenu {
 		allSize = Mathf.Min(allSize, 1);
 
 		Scale(allSize);
+
+		// Taps during the shrink land on the backdrop, so Collect cannot close the window twice.
+		foreach (GUIObject g in objects) {
+			g.isClickable = false;
+		}
 
 		instance = null;
 

@@ -64,8 +64,11 @@ public class AdsControllerNew : MonoBehaviour {
 	void Start () {
 		string appId = null;
 
-
+#if UNITY_IOS
+		appId = unityIosGameId;
+#else
 		appId = unityAndroidGameId;
+#endif
 
 		// Unity Ads runs in test mode for any build not flagged as live.
 		testMode = (AnalyticsController.IsLiveVersion) ? false : true;
@@ -497,6 +500,8 @@ public class AdsControllerNew : MonoBehaviour {
 		try {
 			string[] lines = jsonText.Split('\n');
 			interstitialServices = lines[0].Split(',');
+			// The rotation starts over on the new list, which may be shorter than the default.
+			interstitialService = 0;
 			videoServices = lines[1].Split(',');
 			
 			Debug.LogWarning("Loaded ads configuration: ");

@@ -163,6 +163,10 @@ public class AfterWinMenu {
 		// from a larger value.
 		allSize = Mathf.Min(allSize, 1.0f);
 		Scale(allSize);
+		// Taps during the shrink land on the overlay, so Next or Replay cannot run a second time.
+		foreach (var obj in objects) {
+			obj.isClickable = false;
+		}
 
 		// The instance is cleared before onEnd runs, so the callback never sees this menu as open.
 		instance = null;

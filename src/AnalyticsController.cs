@@ -94,11 +94,10 @@ public class AnalyticsController : MonoBehaviour {
 		pauseTime = PlayerPrefs.GetInt("AnalyticsPauseTime", startTime);
 		
 		levelsPlayed = PlayerPrefs.GetInt("AnalyticsLevelsPlayed", 0);
+		sessionTime = PlayerPrefs.GetInt("AnalyticsSessionTime", 0);
 		// A background gap of over 300 seconds closes the previous session. Its accumulated time
 		// and level count are logged and the time is zeroed.
 		if (startTime - pauseTime > 5 * 60) {
-			sessionTime = PlayerPrefs.GetInt("AnalyticsSessionTime", 0);
-			
 			ResetEvent("usage");
 			BuildEvent("usage", "totalTime", sessionTime);
 			BuildEvent("usage", "levelsPlayed", levelsPlayed);
@@ -223,7 +222,7 @@ public class AnalyticsController : MonoBehaviour {
 		}
 		
 		// Every "level" event raises the stored levels-played count. It records the level id as
-		// the highest level only when levelWon is true.
+		// the highest level only when levelWon is true and the id is above the stored one.
 		if (name.Equals("level")) {
 			levelsPlayed = PlayerPrefs.GetInt("AnalyticsLevelsPlayed", 0);
 			levelsPlayed += 1;
@@ -237,7 +236,7 @@ public class AnalyticsController : MonoBehaviour {
 				int? levelId = attributes["levelId"] as int?;
 				
 				if (won == t && levelId.HasValue) {
-					PlayerPrefs.SetInt("AnalyticsHighestLevel", levelId.Value);
+					PlayerPrefs.SetInt("AnalyticsHighestLevel", Math.Max(levelId.Value, PlayerPrefs.GetInt("AnalyticsHighestLevel", 0)));
 				}
 			}
 			

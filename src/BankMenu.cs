@@ -148,6 +148,11 @@ public class BankMenu
     {
         allSize = Mathf.Min(allSize, 1);
         Scale(allSize);
+        // Taps during the shrink land on the backdrop, so back cannot close the bank twice.
+        foreach (GUIObject obj in objects)
+        {
+            obj.isClickable = false;
+        }
         instance = null;
         if (onEnd != null)
         {

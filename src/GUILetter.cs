@@ -240,6 +240,9 @@ public class GUILetter : GUIButton {
                     _pos.y - s), _size, -135f);
         }
 
+        foreach (GUIObject arrow in coolArrows)
+            arrow.color = color;
+
         type = Type.Special;
         SetTexture();
     }

@@ -45,7 +45,7 @@ public class InventoryMenu
         objects.Add(new GUIImage("Textures/Interface/Gameplay/Skill2", -0.6f + deltaLayer, new Vector2(-4.2f, -0.30f), new Vector2(6.5f, 3.25f), true)); //Иконка скилла 2
         objects.Add(new GUIImage("Textures/Interface/Gameplay/Skill3", -0.6f + deltaLayer, new Vector2(-4.2f, -5.2f), new Vector2(6.5f, 3.25f), true)); //Иконка скилла 3
 
-        GUIText header = new GUIText("Boosters", -0.4f - deltaLayer, new Vector2(0, 12.5f), new Vector2(0.4f, 0.4f), GUIText.FontName.Font5, false); //Текст заголовка
+        GUIText header = new GUIText("Boosters", -0.4f + deltaLayer, new Vector2(0, 12.5f), new Vector2(0.4f, 0.4f), GUIText.FontName.Font5, false); //Текст заголовка
         objects.Add(header);
 
         GUIButton back = new GUIButton("Textures/Interface/Buttons/exitButton", -1f + deltaLayer, new Vector2(8f, 11f), new Vector2(2.5f, 2.5f), true, null, null, null, null); //Кнопка выхода
@@ -67,13 +67,13 @@ public class InventoryMenu
         moneyText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
         objects.Add(new GUIImage("Textures/Interface/Options/Panel", -0.6f + deltaLayer, new Vector2(0, -11.03f), new Vector2(-1, -1), true));
         objects.Add(moneyText); //Добавляем его в список созданных элементов
-        GUIImage Coin = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f - deltaLayer, new Vector2(-3.5f, -11), new Vector2(2.25f, 2.25f), true); //Формируем иконку монет
+        GUIImage Coin = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f + deltaLayer, new Vector2(-3.5f, -11), new Vector2(2.25f, 2.25f), true); //Формируем иконку монет
         objects.Add(Coin); //Добавляем её в список созданных элементов
-        GUIButton bank = new GUIButton("Textures/Interface/Buttons/Bank", -0.5f - deltaLayer, new Vector2(3.5f, -11f), new Vector2(2.5f, 2.5f), true, null, null, null, null); //Кнопка вызова банка
+        GUIButton bank = new GUIButton("Textures/Interface/Buttons/Bank", -0.5f + deltaLayer, new Vector2(3.5f, -11f), new Vector2(2.5f, 2.5f), true, null, null, null, null); //Кнопка вызова банка
         bank.OnClick = () =>
         {
             // The bank is placed 10 layers away so it stacks over this window.
-            float bankDeltaLayer = 10f - deltaLayer;
+            float bankDeltaLayer = 10f + deltaLayer;
             BankMenu bankMenuRef = new BankMenu(() =>
                 {
                     // The bank callback only refreshes the coin label here; the three skill counts

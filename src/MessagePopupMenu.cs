@@ -116,6 +116,11 @@ public class MessagePopupMenu
         // from full size without a delay.
         allSize = Mathf.Min(allSize, 1);
         Scale(allSize);
+        // Taps during the shrink land on the backdrop, so Okay cannot close the popup twice.
+        foreach (GUIObject obj in objects)
+        {
+            obj.isClickable = false;
+        }
         // The instance is cleared and onEnd runs immediately. The elements stay on screen until
         // the shrink finishes.
         instance = null;

@@ -189,6 +189,9 @@ public class OptionsMenu{
 		// size.
 		allSize = Mathf.Min(allSize, 1f);
 		Scale(allSize);
+		// Taps during the shrink land on the dimmer, so no button of the window runs twice.
+		foreach (GUIObject guiObject in objects)
+			guiObject.isClickable = false;
 		instance = null;
 		// The caller is notified as the close animation starts, not when the objects are gone.
 		if (onEnd != null)

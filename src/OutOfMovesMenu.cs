@@ -79,11 +79,16 @@ public class OutOfMovesMenu
                         }
                         // Destroy(false) skips onEnd, because the level continues through
                         // onFirstAction. The video widgets are destroyed at once and dropped from
-                        // objects, so the fade-out does not destroy them a second time.
+                        // objects, sizes and positions, so the fade-out does not destroy them a
+                        // second time and the rest keep their own sizes.
                         this.Destroy(false);
                         videoText.Destroy();
                         videoButton.Destroy();
+                        this.sizes.RemoveAt(this.objects.IndexOf(videoText));
+                        this.positions.RemoveAt(this.objects.IndexOf(videoText));
                         this.objects.Remove(videoText);
+                        this.sizes.RemoveAt(this.objects.IndexOf(videoButton));
+                        this.positions.RemoveAt(this.objects.IndexOf(videoButton));
                         this.objects.Remove(videoButton);
                     }
                 });
@@ -222,6 +227,11 @@ public class OutOfMovesMenu
         // mid-animation. Closing halfway through growth shrinks from the current scale.
         this.allSize = Mathf.Min(this.allSize, 1f);
         this.Scale(this.allSize);
+        // Taps during the shrink land on the backdrop, so no button can close the popup twice.
+        foreach (GUIObject guiobject in this.objects)
+        {
+            guiobject.isClickable = false;
+        }
         OutOfMovesMenu.instance = null;
         if (this.onEnd != null && wasBack)
         {

@@ -168,6 +168,8 @@ public class TutorialMenu{
 	void SetText(string text, float textY = 12f, float deltaLayer = 0f){
 		if(textHolder != null){
 			if(objects.Contains(textHolder)){
+				sizes.RemoveAt(objects.IndexOf(textHolder));
+				positions.RemoveAt(objects.IndexOf(textHolder));
 				objects.Remove(textHolder);
 			}
 			textHolder.Destroy();
@@ -175,6 +177,8 @@ public class TutorialMenu{
 
 		if(textText != null){
 			if(objects.Contains(textText)){
+				sizes.RemoveAt(objects.IndexOf(textText));
+				positions.RemoveAt(objects.IndexOf(textText));
 				objects.Remove(textText);
 			}
 			textText.Destroy();
@@ -185,10 +189,16 @@ public class TutorialMenu{
 		// Uses the field rather than the parameter, so text always lands on the overlay layer.
 		textHolder = new GUIImage("Textures/Interface/Options/Panel", -0.6f + this.deltaLayer, textPosition, new Vector2(16f, 7f));
 		objects.Add(textHolder);
+		sizes.Add(textHolder.sizeInMeters);
+		positions.Add(textPosition);
 		
 		textText = new GUIText(text, -0.4f + this.deltaLayer, textPosition, new Vector2(0.2f, 0.2f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter);
 		((GUIText)textText).textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
 		objects.Add(textText);
+		sizes.Add(textText.sizeInMeters);
+		positions.Add(textPosition);
+		// The new text takes the menu's current scale, around the camera.
+		Scale(Mathf.Min(allSize, 1f));
 	}
 
 	void HighlightTargets(GUIObject[] targets, float deltaLayer){
@@ -243,6 +253,10 @@ public class TutorialMenu{
 	public void Destroy(){
 		allSize = Mathf.Min(allSize, 1f);
 		Scale(allSize);
+		// Taps during the fade land on the backdrop, so the tap catcher cannot close it twice.
+		foreach(GUIObject o in objects){
+			o.isClickable = false;
+		}
 		// Cleared immediately so Dismiss cannot close this menu again while it fades out.
 		instance = null;
 		LowlightTargets();

@@ -95,6 +95,12 @@ public class AdsTests
         AdsControllerNew.instance.ShowCoinsVideo(paid.Add);
         Assert.Equal(new[] { "chartboost" }, Providers("adVideo").Distinct());
         Assert.Equal(new[] { 10, 10, 10 }, paid);
+
+        // A show before the list arrives moves the rotation on; a shorter list starts it over.
+        Scene.Build("chartboost", () => AdsControllerNew.instance.ShowInterstitial(paid.Add));
+        AdsControllerNew.instance.ShowInterstitial(paid.Add);
+        Scene.Wait(0.04f);
+        Assert.Equal(new[] { 10, 10, 10, 1, 1 }, paid);
     }
 
     [Fact]

@@ -39,6 +39,15 @@ public class AnalyticsTests
         PlayerLoop.Pause(false);
         Assert.Equal(120, Scene.Named("usage").Single().eventParams["totalTime"]);
         Assert.Equal(0, PlayerPrefs.GetInt("AnalyticsSessionTime"));
+
+        // The app starts again a minute after its last pause: the session goes on from the stored time.
+        PlayerPrefs.SetInt("AnalyticsPauseTime", Scene.Now() - 60);
+        PlayerPrefs.SetInt("AnalyticsSessionTime", 120);
+        PlayerLoop.Reset();
+        new GameObject("Game").AddComponent<AnalyticsController>();
+        PlayerLoop.Start();
+        PlayerLoop.Pause(true);
+        Assert.InRange(PlayerPrefs.GetInt("AnalyticsSessionTime"), 120, 121);
     }
 
     [Fact]

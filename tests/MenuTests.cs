@@ -9,8 +9,8 @@ public class MenuTests
     public void AchievementPopupShowsTheRewardAndCollectCloses()
     {
         Scene.Build();
-        bool ended = false;
-        new AchievmentGotMenu(new AchievmentController.Achievement { id = "TenWords" }, () => ended = true);
+        int ended = 0;
+        new AchievmentGotMenu(new AchievmentController.Achievement { id = "TenWords" }, () => ended++);
         Scene.Wait(0.52f);
 
         Assert.Equal(new Vector2(17, 20), Scene.Images("Window").Single().sizeInMeters);
@@ -18,7 +18,8 @@ public class MenuTests
         Assert.Contains("25", Scene.Texts());
 
         Scene.Tap(0, -7.15f);
-        Assert.True(ended);
+        Scene.Tap(0, -6.6f);
+        Assert.Equal(1, ended);
         Assert.Contains("25", Scene.Texts());
         Scene.Wait(0.6f);
         Assert.DoesNotContain("25", Scene.Texts());
@@ -46,6 +47,7 @@ public class MenuTests
         Scene.Wait(0.6f);
 
         Scene.Tap(5, -10);
+        Scene.Tap(4.6f, -9.2f);
         Assert.Equal(new[] { "onAny" }, calls);
         Assert.Equal(5, Settings.level);
         Assert.Equal("Game", Application.loadedLevelName);
@@ -95,8 +97,10 @@ public class MenuTests
     {
         Scene.Build();
         bool bankEnded = false;
-        new InventoryMenu();
+        // Stacked over another window, the whole boosters window moves up, header and bank button too.
+        new InventoryMenu(null, null, 5);
         Scene.Wait(0.6f);
+        Assert.True(Scene.Text("Boosters").layer > Scene.Images("Window").Single().layer);
         Scene.Tap(3.5f, -11);
         Scene.Wait(0.6f);
         Assert.NotNull(BankMenu.instance);
@@ -107,7 +111,7 @@ public class MenuTests
         Assert.Empty(Scene.Images("WatchVid"));
 
         BankMenu.instance.Destroy();
-        new BankMenu(null, () => bankEnded = true);
+        new BankMenu(null, () => bankEnded = true, 10);
         Scene.Wait(0.6f);
         Assert.Empty(Scene.Images("WatchVid"));
         Scene.Tap(7.5f, 10);
@@ -177,6 +181,9 @@ public class MenuTests
 
         Scene.Tap(-3.9f, -5.3f);
         Assert.Equal(new[] { "first", "first" }, calls);
+        Scene.Wait(0.1f);
+        Vector2 bank = Scene.Images("Bank").Single().sizeInMeters;
+        Assert.Equal(bank.x, bank.y);
         Scene.Wait(0.6f);
 
         new OutOfMovesMenu(30, null, () => calls.Add("end"));
@@ -211,8 +218,11 @@ public class MenuTests
         button.OnClick = () => calls.Add("click");
         new TutorialMenu("second", new GUIObject[] { button }, "Tap the coin", () => calls.Add("tap"), 0, 12, true, () => calls.Add("tap2"));
         Scene.Wait(0.6f);
+        TutorialMenu.instance.UpdateTutorial("Tap it now", 12, new GUIObject[] { button });
+        Scene.Tap(3, -3);
         Scene.Tap(3, -3);
         Assert.Equal("tap", calls.Last());
+        Assert.True(Scene.Text("Tap it now").positionInMeters.y > 10);
         Scene.Wait(0.5f);
         Assert.Equal(new[] { "tap", "tap2" }, calls.Skip(2));
     }

@@ -18,7 +18,8 @@ static class Scene
 {
     public const string AdConfig = "chartboost,admob\nunity,chartboost\n";
 
-    public static void Build(string adConfig = AdConfig)
+    // beforeList runs once the controllers have started, before the ad list arrives.
+    public static void Build(string adConfig = AdConfig, Action beforeList = null)
     {
         PlayerLoop.Reset();
         PlayerPrefs.DeleteAll();
@@ -45,6 +46,8 @@ static class Scene
         scene.AddComponent<FacebookController>();
         scene.AddComponent<AdsControllerNew>().adConfigURL = new Uri(config).AbsoluteUri;
         PlayerLoop.Start();
+        if (beforeList != null)
+            beforeList();
         File.Delete(config);
         Wait(0.1f);
         Events.Clear();
@@ -68,6 +71,8 @@ static class Scene
     }
 
     public static string[] Texts() { return GUIController.objects.Values.OfType<GUIText>().Select(t => t.text).ToArray(); }
+
+    public static GUIText Text(string text) { return GUIController.objects.Values.OfType<GUIText>().Single(t => t.text == text); }
 
     public static GUIObject[] Images(string name)
     {
