@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using UnityEngine.UI;
 using System.Collections;
 using UnityEngine.Advertisements;
 using ChartboostSDK;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameUpSDK;
 using UnityEngine;
 
 /// <summary>
