@@ -101,7 +101,7 @@ public class AchievmentGotMenu {
 		// Start collapsed to a point at the camera position so the window grows outward from the center.
 		Scale (0);
 
-		UpdateController.AddFixedUpdatable("AchievemntGotMenu", delegate(float f) {
+		UpdateController.AddFixedUpdatable("AchievmentGotMenu", delegate(float f) {
 			// Growth runs at twice the tick time, so the open animation takes half a second of
 			// fixed-update time, e.g. 25 ticks of 0.02 reach 1.
 			allSize += f * 2;
@@ -152,9 +152,9 @@ public class AchievmentGotMenu {
 
 		// Stop the opening updater before adding the closing one, or both would fight over
 		// allSize.
-		UpdateController.RemoveFixedUpdatable("AchievemntGotMenu");
+		UpdateController.RemoveFixedUpdatable("AchievmentGotMenu");
 
-		UpdateController.AddFixedUpdatable("AchievemntGotMenuDestroying", delegate(float f) {
+		UpdateController.AddFixedUpdatable("AchievmentGotMenuDestroying", delegate(float f) {
 			allSize -= f * 2;
 			
 			if(allSize <= 0) {
@@ -169,7 +169,7 @@ public class AchievmentGotMenu {
 				// must be destroyed on its own.
 				black.Destroy();
 
-				UpdateController.RemoveFixedUpdatable ("AchievemntGotMenuDestroying");
+				UpdateController.RemoveFixedUpdatable ("AchievmentGotMenuDestroying");
 
 				return;
 			}

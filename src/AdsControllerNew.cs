@@ -365,11 +365,11 @@ public class AdsControllerNew : MonoBehaviour {
 	/// The first interstitial is loaded here, and the next after each show. The load handlers then settle any pending AdMob show.
 	/// </summary>
 	private void AdMobSetup () {
-		string adUnitId2 = "ADMOB_INTERSTITIAL_AD_UNIT_ID";
-		adMobInterstitial = new InterstitialAd (adUnitId2);
-		AdRequest.Builder requestBuilder2 = new AdRequest.Builder ();
-		AdRequest request2 = requestBuilder2.Build();
-		adMobInterstitial.LoadAd (request2);
+		string adUnitId = "ADMOB_INTERSTITIAL_AD_UNIT_ID";
+		adMobInterstitial = new InterstitialAd (adUnitId);
+		AdRequest.Builder requestBuilder = new AdRequest.Builder ();
+		AdRequest request = requestBuilder.Build();
+		adMobInterstitial.LoadAd (request);
 		
 		adMobInterstitial.OnAdFailedToLoad += AdMobInterstitial_OnAdFailedToLoad;
 		adMobInterstitial.OnAdLoaded += AdMobInterstitial_OnAdLoaded;
@@ -494,10 +494,10 @@ public class AdsControllerNew : MonoBehaviour {
 		WWW www = new WWW(adConfigURL);
 		yield return www;
 
-		string jsonText = www.text;
+		string configText = www.text;
 		
 		try {
-			string[] lines = jsonText.Split('\n');
+			string[] lines = configText.Split('\n');
 			interstitialServices = lines[0].Split(',');
 			// The rotation starts over on the new list, which may be shorter than the default.
 			interstitialService = 0;

@@ -199,45 +199,45 @@ public class GUILetter : GUIButton {
         Vector2 _pos = positionInMeters;
         // Arrows sit 1.5 meters from the tile centre. For a tile at (2,3), the 4-level arrows go
         // to (3.5,3) and (0.5,3).
-        float s = 1.5f;
+        float distance = 1.5f;
 
         if (coolness >= 4) {
             CreateCoolArrow(_layer, 
                 new Vector2(
-                    _pos.x + s, 
+                    _pos.x + distance, 
                     _pos.y), _size, 0f);
             CreateCoolArrow(_layer, 
                 new Vector2(
-                    _pos.x - s,
+                    _pos.x - distance,
                     _pos.y), _size, 180f);
         }
         if (coolness >= 5) {
             CreateCoolArrow(_layer,
                 new Vector2(
                     _pos.x,
-                    _pos.y + s), _size, 90f);
+                    _pos.y + distance), _size, 90f);
             CreateCoolArrow(_layer,
                 new Vector2(
                     _pos.x,
-                    _pos.y - s), _size, 270f);
+                    _pos.y - distance), _size, 270f);
         }
         if (coolness >= 6) {
             CreateCoolArrow(_layer,
                 new Vector2(
-                    _pos.x + s,
-                    _pos.y + s), _size, 45f);
+                    _pos.x + distance,
+                    _pos.y + distance), _size, 45f);
             CreateCoolArrow(_layer,
                 new Vector2(
-                    _pos.x + s,
-                    _pos.y - s), _size, -45f);
+                    _pos.x + distance,
+                    _pos.y - distance), _size, -45f);
             CreateCoolArrow(_layer,
                 new Vector2(
-                    _pos.x - s,
-                    _pos.y + s), _size, 135f);
+                    _pos.x - distance,
+                    _pos.y + distance), _size, 135f);
             CreateCoolArrow(_layer,
                 new Vector2(
-                    _pos.x - s,
-                    _pos.y - s), _size, -135f);
+                    _pos.x - distance,
+                    _pos.y - distance), _size, -135f);
         }
 
         foreach (GUIObject arrow in coolArrows)

@@ -67,8 +67,8 @@ public class InventoryMenu
         moneyText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
         objects.Add(new GUIImage("Textures/Interface/Options/Panel", -0.6f + deltaLayer, new Vector2(0, -11.03f), new Vector2(-1, -1), true));
         objects.Add(moneyText); //Добавляем его в список созданных элементов
-        GUIImage Coin = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f + deltaLayer, new Vector2(-3.5f, -11), new Vector2(2.25f, 2.25f), true); //Формируем иконку монет
-        objects.Add(Coin); //Добавляем её в список созданных элементов
+        GUIImage coin = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f + deltaLayer, new Vector2(-3.5f, -11), new Vector2(2.25f, 2.25f), true); //Формируем иконку монет
+        objects.Add(coin); //Добавляем её в список созданных элементов
         GUIButton bank = new GUIButton("Textures/Interface/Buttons/Bank", -0.5f + deltaLayer, new Vector2(3.5f, -11f), new Vector2(2.5f, 2.5f), true, null, null, null, null); //Кнопка вызова банка
         bank.OnClick = () =>
         {
@@ -112,9 +112,9 @@ public class InventoryMenu
         // Start at scale 0 so the first frame does not flash the full-size window.
         Scale(0f); //Обнуляем размер
 
-        // Registered under the key "BankMenu". Destroy removes it with the same string, so the two
-        // must match.
-        UpdateController.AddFixedUpdatable("BankMenu", (f) =>
+        // Registered under the key "InventoryMenu". Destroy removes it with the same string, so the
+        // two must match.
+        UpdateController.AddFixedUpdatable("InventoryMenu", (f) =>
         {
             // Scale grows by 2 per unit of f, so it reaches full size once f sums to 0.5.
             allSize += f * 2f; //Увеличиваем переменную текущего размера
@@ -172,7 +172,7 @@ public class InventoryMenu
         toSpend.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
         objects.Add(toSpend);
 
-        GUIImage Coin = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f + deltaLayer, new Vector2(5.7f, -2.02f + deltaY), new Vector2(2f, 2f), true); //Иконка монет
+        GUIImage coin = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f + deltaLayer, new Vector2(5.7f, -2.02f + deltaY), new Vector2(2f, 2f), true); //Иконка монет
 
         GUIButton buy = new GUIButton("Textures/Interface/Buttons/GreenButton", -0.6f + deltaLayer, new Vector2(4.2f, -2.18f + deltaY), new Vector2(5.7f, 3.5f), true, null, null, null, null); //Кнопка покупки
         buy.OnClick = () =>
@@ -204,19 +204,19 @@ public class InventoryMenu
             // While the button is pressed, the price and coin icon move down with the button art.
             // OnButtonUp restores the same offsets.
             toSpend.positionInMeters = new Vector2(4.6f, -2.14f + deltaY);
-            Coin.positionInMeters = new Vector2(5.7f, -2.14f + deltaY);
+            coin.positionInMeters = new Vector2(5.7f, -2.14f + deltaY);
             buy.textureName = "Textures/Interface/Buttons/GreenButtonPushed";
         };
         buy.OnButtonUp = () =>
         {
             toSpend.positionInMeters = new Vector2(4.6f, -2.06f + deltaY);
-            Coin.positionInMeters = new Vector2(5.7f, -2.02f + deltaY);
+            coin.positionInMeters = new Vector2(5.7f, -2.02f + deltaY);
             buy.textureName = "Textures/Interface/Buttons/GreenButton";
         };
         objects.Add(buy); //Добавляем её в список созданных элементов
         // The coin icon is added after the buy button, so it follows the button in objects and in
         // the cached lists.
-        objects.Add(Coin); //Добавляем её в список созданных элементов
+        objects.Add(coin); //Добавляем её в список созданных элементов
     }
 
     /// <summary>
@@ -236,7 +236,7 @@ public class InventoryMenu
         }
 
         // Without this the grow callback keeps running and writes to destroyed elements.
-        UpdateController.RemoveFixedUpdatable("BankMenu"); //Удаляем обновляемую функцию BankMenu
+        UpdateController.RemoveFixedUpdatable("InventoryMenu"); //Удаляем обновляемую функцию InventoryMenu
 
         instance = null; //Обнуляем переменную экземпляра класса
     }

@@ -43,9 +43,9 @@ public class MessagePopupMenu
         objects.Add(header); //Добавляем его в список созданных элементов
 
         Vector2 textPos = new Vector2(0f, 1f);
-        GUIText _text = new GUIText(text, -0.4f - deltaLayer, textPos, new Vector2(0.2f, 0.2f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter); //Текст
-        _text.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
-        objects.Add(_text); //Добавляем его в список созданных элементов
+        GUIText messageText = new GUIText(text, -0.4f - deltaLayer, textPos, new Vector2(0.2f, 0.2f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter); //Текст
+        messageText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
+        objects.Add(messageText); //Добавляем его в список созданных элементов
 
         Vector2 okayPos = new Vector2(0f, -8f);
         GUIText okayText = new GUIText("Okay", -0.4f - deltaLayer, okayPos + new Vector2(0, 0.35f), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, false); //Текст

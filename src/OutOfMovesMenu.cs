@@ -33,13 +33,13 @@ public class OutOfMovesMenu
         yourMovesAreOverText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
         GUIText moveAwardSum = new GUIText("+" + Settings.buyMovesAward.ToString(), -0.4f - deltaLayer, new Vector2(-0.9f, 3.25f), new Vector2(0.6f, 0.6f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter, false);
         moveAwardSum.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
-        GUIText moveAwardSum2 = new GUIText("moves", -0.4f - deltaLayer, new Vector2(0f, 0.8f), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter, false);
-        moveAwardSum2.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
+        GUIText moveAwardLabel = new GUIText("moves", -0.4f - deltaLayer, new Vector2(0f, 0.8f), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter, false);
+        moveAwardLabel.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
         this.objects.Add(moneyText);
         this.objects.Add(continueText);
         this.objects.Add(yourMovesAreOverText);
         this.objects.Add(moveAwardSum);
-        this.objects.Add(moveAwardSum2);
+        this.objects.Add(moveAwardLabel);
         // The video offer is checked here and again for buyX. If the answer changes in between,
         // the buy button can be placed for a layout the video button does not match.
         if (AdsControllerNew.instance.CanShow2ndChanceVideo())
