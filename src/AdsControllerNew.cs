@@ -70,7 +70,7 @@ public class AdsControllerNew : MonoBehaviour {
 #endif
 
 		// Unity Ads runs in test mode for any build not flagged as live.
-		testMode = (AnalyticsController.IsLiveVersion) ? false : true;
+		testMode = !AnalyticsController.IsLiveVersion;
 
 		// Initialize the Unity Ads service if supported
 		if (Advertisement.isSupported && !Advertisement.isInitialized) {

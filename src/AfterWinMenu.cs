@@ -75,7 +75,7 @@ public class AfterWinMenu {
 		text.textColor		= new Color(0.19f,0.21f,0.21f,1);
 		objects.Add(text);
 
-		text				= new GUIText( "" + bestWord.ToUpper(), -0.50f - deltaLayer, new Vector2(0,-5.05f), new Vector2(0.3f,0.3f));
+		text				= new GUIText( bestWord.ToUpper(), -0.50f - deltaLayer, new Vector2(0,-5.05f), new Vector2(0.3f,0.3f));
 		text.textColor		= new Color(0.19f,0.21f,0.21f,1);
 		objects.Add(text);
 
@@ -97,15 +97,12 @@ public class AfterWinMenu {
 		share.OnButtonDown	= () => {share.textureName = "Textures/Interface/Buttons/FBRoundButtonPushed"; };
 		share.OnButtonUp	= () => {share.textureName = "Textures/Interface/Buttons/FBRoundButton"; };
 		share.OnClick		= () => {
-			var levelName	= levelText;
-			var des 		= score.ToString();
-
 			// When offline, a popup is shown and nothing is shared.
 			if (!BackendController.HasInternet() ) {
 				new MessagePopupMenu("Error", "Internet connection\nunavailable.", null, 10);
 				return;
 			}
-			FacebookController.instance.Share(null, "Solve brain-twisting word puzzles!", "I completed Level " + levelName +" and earned " + des + " points! How many hidden words can you find?",
+			FacebookController.instance.Share(null, "Solve brain-twisting word puzzles!", "I completed Level " + levelText +" and earned " + score + " points! How many hidden words can you find?",
 			(success) => {
 
 			});
@@ -158,7 +155,7 @@ public class AfterWinMenu {
 		if (WinMenu.instance != null)
 			WinMenu.instance.Destroy();
 
-		// allSize keeps growing after the open animation ends, since line 125 runs every tick.
+		// allSize keeps growing after the open animation ends, since the opening updatable raises it every tick.
 		// Clamping to 1 makes the close start from full size at once rather than counting down
 		// from a larger value.
 		allSize = Mathf.Min(allSize, 1.0f);

@@ -50,8 +50,7 @@ public class AnalyticsController : MonoBehaviour {
 	/// this scale.
 	/// </summary>
 	public static int GetUTCSecondsSinceNotSoLongAgo() {
-		int secondsTotal = System.Convert.ToInt32(DateTime.UtcNow.Subtract(new DateTime(2015,1,1,0,0,0,DateTimeKind.Utc)).TotalSeconds);
-		return secondsTotal;
+		return System.Convert.ToInt32(DateTime.UtcNow.Subtract(new DateTime(2015,1,1,0,0,0,DateTimeKind.Utc)).TotalSeconds);
 	}
 	
 	#endregion
@@ -205,8 +204,6 @@ public class AnalyticsController : MonoBehaviour {
 
 	public void LogEvent (string name, Dictionary<string,object> attributes = null) {
 
-		bool t = true;
-
 		if (attributes == null) {
 			attributes = new Dictionary<string,object>();
 		}
@@ -235,7 +232,7 @@ public class AnalyticsController : MonoBehaviour {
 				}
 				int? levelId = attributes["levelId"] as int?;
 				
-				if (won == t && levelId.HasValue) {
+				if (won == true && levelId.HasValue) {
 					PlayerPrefs.SetInt("AnalyticsHighestLevel", Math.Max(levelId.Value, PlayerPrefs.GetInt("AnalyticsHighestLevel", 0)));
 				}
 			}

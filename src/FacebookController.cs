@@ -239,11 +239,8 @@ public class FacebookController : MonoBehaviour
             url = "http://wordquestgame.example/";
         }
 
-        string link = url;
-        string name = title;
-        string caption = description;
         Uri pictureUri = new Uri("http://builds.wordquestgame.example/wordquestfbshare.png");
-        FB.ShareLink(new Uri(link), name, caption, pictureUri, result => {
+        FB.ShareLink(new Uri(url), title, description, pictureUri, result => {
             // Cancel or error reports false; any other result reports true, with or without a post
             // id.
             if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
@@ -276,16 +273,13 @@ public class FacebookController : MonoBehaviour
             url = "https://fb.me/APP_LINK_ID";
         }
 
-        string link = url;
-        string name = title;
         string subname = "Word Quest";
-        string caption = description;
         Uri pictureUri = new Uri("https://builds.wordquestgame.example/wordquestfbshare.png");
-        // The description goes in as the link description; the caption variable is not passed.
+        // The description goes in as the link description; no caption is passed.
         FB.FeedShare(
             null,
-            new Uri(link),
-            name, subname, description, pictureUri, null,
+            new Uri(url),
+            title, subname, description, pictureUri, null,
             result => {
                 if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
                 {

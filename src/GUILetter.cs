@@ -9,10 +9,10 @@ public class GUILetter : GUIButton {
     private string _letter;
 
     public enum Type {
-        Standart = 0, //0
-        Ice = 1, //1
-        Legend = 2, //2
-        Special = 3, //3
+        Standart = 0,
+        Ice = 1,
+        Legend = 2,
+        Special = 3,
     }
 
     /// <summary>
@@ -172,9 +172,7 @@ public class GUILetter : GUIButton {
     }
     private List<GUIObject> coolArrows = new List<GUIObject>();
     private GUIObject CreateCoolArrow(float _layer, Vector2 _pos, Vector2 _size, float _r) {
-        GUIImage arrow;
-
-        arrow = GameController.instance.GetSpecialTileArrow();
+        GUIImage arrow = GameController.instance.GetSpecialTileArrow();
 
         // When no arrow is available, nothing is added to coolArrows.
         if (arrow == null) return null;
@@ -183,7 +181,6 @@ public class GUILetter : GUIButton {
         arrow.layer = _layer;
         arrow.positionInMeters = _pos;
         arrow.rotation = _r;
-        arrow.positionInMeters = arrow.positionInMeters;
 
         coolArrows.Add(arrow);
         return arrow;
@@ -250,9 +247,7 @@ public class GUILetter : GUIButton {
         if (coolLetterEffect != null)
             GamePullController.DestroyCoolEffect(coolLetterEffect);
 
-        GUIImage arrow;
-        foreach(GUIObject coolArrow in coolArrows) {
-            arrow = coolArrow as GUIImage;
+        foreach(GUIObject arrow in coolArrows) {
             // Arrows are parked far off-screen and are not destroyed.
             arrow.positionInMeters = new Vector2(1000f, 1000f);
         }
@@ -272,7 +267,7 @@ public class GUILetter : GUIButton {
             Vector3 pos = gameObject.transform.position;
             return new Vector2(
                 pos.x,
-                gameObject.transform.position.z);
+                pos.z);
         }
         set {
             float deltaX = value.x - gameObject.transform.position.x;
@@ -286,9 +281,7 @@ public class GUILetter : GUIButton {
             if (coolLetterEffect != null)
                 coolLetterEffect.transform.position = new Vector3(value.x, GUIController.layer + layer - 0.5f, value.y);
             
-            GUIImage arrow;
-            foreach(GUIObject coolArrow in coolArrows) {
-                arrow = coolArrow as GUIImage;
+            foreach(GUIObject arrow in coolArrows) {
                 Vector3 pos = arrow.gameObject.transform.position;
                 arrow.gameObject.transform.position = new Vector3(
                     pos.x + deltaX,

@@ -74,7 +74,7 @@ public class InventoryMenu
         {
             // The bank is placed 10 layers away so it stacks over this window.
             float bankDeltaLayer = 10f + deltaLayer;
-            BankMenu bankMenuRef = new BankMenu(() =>
+            new BankMenu(() =>
                 {
                     // The bank callback only refreshes the coin label here; the three skill counts
                     // are left as they are.
@@ -94,9 +94,9 @@ public class InventoryMenu
 
         // Row prices: 90, 50 and 140 coins. Row index 0..2 maps to the skill key
         // "Skill1".."Skill3".
-        CreateLine(onMoneyChange, 0, Settings.GetText("Skill1BuyDescription"), 90, " x"+1.ToString(), deltaLayer); //Заполняем строку первого скилла
-        CreateLine(onMoneyChange, 1, Settings.GetText("Skill2BuyDescription"), 50, " x" + 1.ToString(), deltaLayer);//Заполняем строку второго скилла
-        CreateLine(onMoneyChange, 2, Settings.GetText("Skill3BuyDescription"), 140, " x" + 1.ToString(), deltaLayer);//Заполняем строку третьего скилла
+        CreateLine(onMoneyChange, 0, Settings.GetText("Skill1BuyDescription"), 90, " x1", deltaLayer); //Заполняем строку первого скилла
+        CreateLine(onMoneyChange, 1, Settings.GetText("Skill2BuyDescription"), 50, " x1", deltaLayer);//Заполняем строку второго скилла
+        CreateLine(onMoneyChange, 2, Settings.GetText("Skill3BuyDescription"), 140, " x1", deltaLayer);//Заполняем строку третьего скилла
 
         // Sizes and positions are cached only after every element is added, including all
         // CreateLine rows. Scale pairs objects[i] with sizes[i], so anything added later has no
@@ -162,7 +162,7 @@ public class InventoryMenu
 
         objects.Add(new GUIImage("Textures/Interface/Options/Panel", -0.7f + deltaLayer, new Vector2(0, -2.18f + deltaY), new Vector2(16, 5.2f), true)); //Панель
 
-        GUIText skillCount = new GUIText(Settings.GetText("x")+(Settings.GetSkillCount("Skill" + (number + 1).ToString())).ToString(), -0.5f + deltaLayer, new Vector2(-1.35f, -2f + deltaY), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, true, TextAnchor.MiddleLeft); //Формируем текст, показывающий количество скиллов у игрока
+        GUIText skillCount = new GUIText(Settings.GetText("x") + Settings.GetSkillCount("Skill" + (number + 1).ToString()), -0.5f + deltaLayer, new Vector2(-1.35f, -2f + deltaY), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, true, TextAnchor.MiddleLeft); //Формируем текст, показывающий количество скиллов у игрока
         skillCount.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
         // The index in skillCountTexts equals number, which the buy handler relies on.
         skillCountTexts.Add(skillCount);
@@ -185,7 +185,7 @@ public class InventoryMenu
                 moneyText.text = Settings.money.ToString(); //Обновляем текст монет
                 // Coins are deducted before the skill count is added.
                 Settings.AddSkillCount("Skill" + (number + 1).ToString(), 1); //Увеличиваем на одно количество доступных скиллов
-                skillCountTexts[number].text = (Settings.GetText("x") + Settings.GetSkillCount("Skill" + (number + 1).ToString())).ToString(); //Обновляем текст, показывающий количество доступных скиллов                
+                skillCountTexts[number].text = Settings.GetText("x") + Settings.GetSkillCount("Skill" + (number + 1).ToString()); //Обновляем текст, показывающий количество доступных скиллов                
                 if (onMoneyChange != null) //Если onMoneyChange - не пустышка
                 {
                     onMoneyChange(); //Вызываем callback изменения монет

@@ -53,7 +53,7 @@ public class OptionsMenu{
 		FacebookController.instance.LoginEvent += OnFacebookLogin;
 		if (firstAction.ToLower().StartsWith("about") && facebookText == null) {
 			facebookText = new GUIText(FacebookController.instance.IsLoggedIn() ? "Logout" : "Login", 
-                                       (-0.4f) - deltaLayer, 
+                                       -0.4f - deltaLayer, 
                                        new Vector2(1f, 4.3f), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter);
 			facebookText.textColor = new Color(1, 1, 1);
 			objects.Add(facebookText);
@@ -178,7 +178,6 @@ public class OptionsMenu{
 	private void OnFacebookLogin(bool success, string token) {
 		if (facebookText != null) {
 			// The label follows IsLoggedIn rather than success.
-			facebookText.text = FacebookController.instance.IsLoggedIn() ? "Logout" : "Login";
 			facebookText.text = FacebookController.instance.IsLoggedIn() ? "Logout" : "Login";
 		}
 	}

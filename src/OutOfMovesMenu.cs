@@ -103,11 +103,10 @@ public class OutOfMovesMenu
         {
             // The bank opens with a depth offset of 10 - deltaLayer so it stacks above this popup.
             // Its callback refreshes the coin count shown here after a purchase.
-            float newDelta = 10f - deltaLayer;
             new BankMenu(delegate ()
             {
                 moneyText.text = Settings.money.ToString();
-            }, null, newDelta);
+            }, null, 10f - deltaLayer);
         };
         bank.OnButtonDown = delegate ()
         {
@@ -122,22 +121,22 @@ public class OutOfMovesMenu
         // moves right to x = 3.9, mirroring the video button at -3.9.
         float buyX = (!AdsControllerNew.instance.CanShow2ndChanceVideo()) ? 0f : 3.9f;
         float buyY = -5.3f;
-        GUIText costText = new GUIText(string.Empty + cost.ToString(), -0.4f - deltaLayer, new Vector2(buyX + 0.4000001f, buyY), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, false, TextAnchor.MiddleRight, false);
+        GUIText costText = new GUIText(cost.ToString(), -0.4f - deltaLayer, new Vector2(buyX + 0.4f, buyY), new Vector2(0.3f, 0.3f), GUIText.FontName.Font5, false, TextAnchor.MiddleRight, false);
         costText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
-        GUIImage coin2Image = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f - deltaLayer, new Vector2(buyX + 1.6999998f, buyY), new Vector2(2.25f, 2.25f), true);
+        GUIImage coin2Image = new GUIImage("Textures/Interface/Achievments/Coin", -0.4f - deltaLayer, new Vector2(buyX + 1.7f, buyY), new Vector2(2.25f, 2.25f), true);
         GUIButton buy = new GUIButton("Textures/Interface/Buttons/GreenButton", -0.6f - deltaLayer, new Vector2(buyX, buyY), new Vector2(7f, 4.75f), true, null, null, null, null);
         buy.OnButtonDown = delegate ()
         {
-            coin2Image.positionInMeters = new Vector2(buyX + 1.6999998f, -5.5f);
+            coin2Image.positionInMeters = new Vector2(buyX + 1.7f, -5.5f);
             costText.positionInMeters += new Vector2(0f, -0.2f);
             buy.textureName = "Textures/Interface/Buttons/GreenButtonPushed";
         };
         buy.OnButtonUp = delegate ()
         {
-            coin2Image.positionInMeters = new Vector2(buyX + 1.6999998f, buyY);
+            coin2Image.positionInMeters = new Vector2(buyX + 1.7f, buyY);
             // Unlike the press handler, this one adds the camera position. This matches how Scale
             // places objects, which is camera position plus the stored offset at full size.
-            costText.positionInMeters = new Vector2(buyX + 0.4000001f, buyY) + CameraController.cameraPosition;
+            costText.positionInMeters = new Vector2(buyX + 0.4f, buyY) + CameraController.cameraPosition;
             buy.textureName = "Textures/Interface/Buttons/GreenButton";
         };
         buy.OnClick = delegate ()
@@ -147,11 +146,10 @@ public class OutOfMovesMenu
             // negative here.
             if (Settings.money < cost)
             {
-                float d = 10f - deltaLayer;
                 new BankMenu(delegate ()
                 {
                     moneyText.text = Settings.money.ToString();
-                }, null, d);
+                }, null, 10f - deltaLayer);
             }
             else
             {

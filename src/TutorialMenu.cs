@@ -17,7 +17,7 @@ public class TutorialMenu{
 	float allSize = 0f;
 
 	GUIObject textHolder;
-	GUIObject textText;
+	GUIText textText;
 
 	float deltaLayer = 0f;
 
@@ -51,7 +51,7 @@ public class TutorialMenu{
 		objects.Add(textHolder);
 
 		textText = new GUIText(text, -0.4f + deltaLayer, textPosition, new Vector2(0.2f, 0.2f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter);
-		((GUIText)textText).textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
+		textText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
 		objects.Add(textText);
 
 		if(tapToDismiss){
@@ -112,7 +112,7 @@ public class TutorialMenu{
 			// Offsets are relative to the camera, so at scale 0 every object collapses onto the
 			// camera position.
 			objects [i].sizeInMeters = sizes [i] * allSizes;
-			objects [i].positionInMeters = (positions [i] * allSizes) + (Vector2)CameraController.cameraPosition;
+			objects [i].positionInMeters = (positions [i] * allSizes) + CameraController.cameraPosition;
 		}
 	}
 
@@ -193,7 +193,7 @@ public class TutorialMenu{
 		positions.Add(textPosition);
 		
 		textText = new GUIText(text, -0.4f + this.deltaLayer, textPosition, new Vector2(0.2f, 0.2f), GUIText.FontName.Font5, false, TextAnchor.MiddleCenter);
-		((GUIText)textText).textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
+		textText.textColor = new Color(0.19f, 0.21f, 0.21f, 1f);
 		objects.Add(textText);
 		sizes.Add(textText.sizeInMeters);
 		positions.Add(textPosition);
